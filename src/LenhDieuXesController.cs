@@ -12,7 +12,6 @@ using OfficeOpenXml;
 using OfficeOpenXml.Style;
 using PagedList;
 using Quanlixe.Models;
-using LicenseContext = OfficeOpenXml.LicenseContext;
 
 namespace Quanlixe.Controllers
 {
@@ -537,8 +536,6 @@ namespace Quanlixe.Controllers
         // Phương thức xuất dữ liệu ra file Excel
         public ActionResult ExportToExcel(int? month, int? year, string searchTerm)
         {
-            // Thiết lập giấy phép sử dụng EPPlus
-            ExcelPackage.LicenseContext = LicenseContext.NonCommercial;
 
             // Lấy danh sách lịch trình
             var lichTrinh = db.LenhDieuXes
@@ -789,8 +786,6 @@ namespace Quanlixe.Controllers
                 .Where(d => d.LoaiNhienLieu == "A92" && d.Status == true) // Chỉ tính toán cho trạng thái = true
                 .Sum(d => d.NhienLieuSuDungThucTe);
 
-            // Thiết lập giấy phép sử dụng EPPlus
-            ExcelPackage.LicenseContext = LicenseContext.NonCommercial;
 
             // Tạo file Excel
             using (var package = new ExcelPackage())
