@@ -82,6 +82,7 @@ namespace Quanlixe.Stubs
             public string From, Where, GroupBy, OrderBy, Limit, Offset;
             public object Row; // một cột (chuỗi SQL) hoặc một dòng: Dictionary tên → cột hoặc dòng con
             public bool Bare;  // chỉ một bảng hoặc một truy vấn con, chưa lọc hay chiếu
+            public bool Paged => Limit != null || Offset != null;
         }
 
         private readonly DbCommand command;
@@ -143,7 +144,7 @@ namespace Quanlixe.Stubs
                     var alias = "t" + aliases++;
                     return new Select { From = Table(scan) + " AS " + alias, Row = Columns(scan.Target, alias + "."), Bare = true };
                 case DbFilterExpression filter:
-                    s = Open(filter.Input, x => x.Limit != null || x.Offset != null || x.GroupBy != null);
+                    s = Open(filter.Input, x => x.Paged || x.GroupBy != null);
                     s.Where = s.Where == null ? Scalar(filter.Predicate) : s.Where + " AND " + Scalar(filter.Predicate);
                     break;
                 case DbProjectExpression project:
@@ -151,11 +152,11 @@ namespace Quanlixe.Stubs
                     s.Row = Value(project.Projection);
                     break;
                 case DbSortExpression sort:
-                    s = Open(sort.Input, x => x.Limit != null || x.Offset != null);
+                    s = Open(sort.Input, x => x.Paged);
                     s.OrderBy = OrderBy(sort.SortOrder);
                     break;
                 case DbSkipExpression skip:
-                    s = Open(skip.Input, x => x.Limit != null || x.Offset != null);
+                    s = Open(skip.Input, x => x.Paged);
                     s.OrderBy = OrderBy(skip.SortOrder);
                     s.Offset = Scalar(skip.Count);
                     break;
@@ -165,7 +166,7 @@ namespace Quanlixe.Stubs
                     s.Limit = Scalar(limit.Limit);
                     break;
                 case DbJoinExpression join when e.ExpressionKind != DbExpressionKind.FullOuterJoin:
-                    s = Open(join.Left, x => x.Limit != null || x.Offset != null || x.GroupBy != null || x.OrderBy != null);
+                    s = Open(join.Left, x => x.Paged || x.GroupBy != null || x.OrderBy != null);
                     var right = Relation(join.Right.Expression);
                     if (!right.Bare) right = Wrap(right);
                     vars[join.Right.VariableName] = right.Row;
@@ -175,7 +176,7 @@ namespace Quanlixe.Stubs
                     break;
                 case DbGroupByExpression group:
                     s = Relation(group.Input.Expression);
-                    if (s.Limit != null || s.Offset != null || s.GroupBy != null) s = Wrap(s);
+                    if (s.Paged || s.GroupBy != null) s = Wrap(s);
                     vars[group.Input.VariableName] = vars[group.Input.GroupVariableName] = s.Row;
                     var keys = group.Keys.Select(Scalar).ToList();
                     var values = keys.Concat(group.Aggregates.Select(Aggregate)).ToList();
@@ -230,7 +231,7 @@ namespace Quanlixe.Stubs
             if (s.Where != null) sql += " WHERE " + s.Where;
             if (!string.IsNullOrEmpty(s.GroupBy)) sql += " GROUP BY " + s.GroupBy;
             if (s.OrderBy != null) sql += " ORDER BY " + s.OrderBy;
-            if (s.Limit != null || s.Offset != null) sql += " LIMIT " + (s.Limit ?? "-1") + (s.Offset == null ? "" : " OFFSET " + s.Offset);
+            if (s.Paged) sql += " LIMIT " + (s.Limit ?? "-1") + (s.Offset == null ? "" : " OFFSET " + s.Offset);
             return sql;
         }
 
