@@ -334,7 +334,10 @@ namespace Quanlixe.Controllers
         public ActionResult DeleteConfirmed(int id)
         {
             LenhDieuXe lenhDieuXe = db.LenhDieuXes.Find(id);
-            // If the id is not found, Remove receives null.
+            if (lenhDieuXe == null)
+            {
+                return HttpNotFound();
+            }
             db.LenhDieuXes.Remove(lenhDieuXe);
             db.SaveChanges();
             return RedirectToAction("Index");
@@ -971,8 +974,8 @@ namespace Quanlixe.Controllers
         }
 
         /// <summary>
-        /// This only spells out values below 100 with one decimal. It rounds first, so 25.26
-        /// becomes 25.3, "hai mươi năm phẩy ba lít".
+        /// Spells out the value with one decimal. It rounds first, so 25.26 becomes 25.3, "hai
+        /// mươi năm phẩy ba lít".
         /// </summary>
         public string NumberToWords(float number)
         {
@@ -987,8 +990,22 @@ namespace Quanlixe.Controllers
             int decimalPart = (int)((numberRounded - wholeNumber) * 10);
 
             string words = "";
+            if (wholeNumber >= 1000)
+            {
+                // Hàng nghìn đọc bằng chính hàm này; sau đó hàng trăm luôn được đọc, ví dụ 1005 là
+                // "một nghìn không trăm lẻ năm".
+                words = NumberToWords(wholeNumber / 1000).Replace(" lít", "") + " nghìn";
+                wholeNumber %= 1000;
+            }
+            if (wholeNumber >= 100 || (words != "" && wholeNumber > 0))
+            {
+                // Hàng trăm, ví dụ 105 là "một trăm lẻ năm", 120 là "một trăm hai mươi".
+                words += (words != "" ? " " : "") + (wholeNumber >= 100 ? ones[wholeNumber / 100] : "không") + " trăm" + (wholeNumber % 100 > 0 && wholeNumber % 100 < 10 ? " lẻ" : "");
+                wholeNumber %= 100;
+            }
             if (wholeNumber > 0)
             {
+                if (words != "") words += " ";
                 if (wholeNumber < 10)
                     words += ones[wholeNumber];
                 else if (wholeNumber < 20)
@@ -998,7 +1015,7 @@ namespace Quanlixe.Controllers
                     words += tens[wholeNumber / 10] + (wholeNumber % 10 > 0 ? " " + ones[wholeNumber % 10] : "");
                 }
             }
-            else
+            else if (words == "")
             {
                 // A value under one with a decimal reads as "không phẩy ...". For example, 0.5
                 // gives "không phẩy năm lít".
@@ -1060,8 +1077,7 @@ namespace Quanlixe.Controllers
                 }
                 ReplaceText(body, "$NhienLieuDaCap", model.NhienLieuDaCap.HasValue ? model.NhienLieuDaCap.Value.ToString() ?? "" : "");
                 ReplaceText(body, "$LoaiNhienLieu", model.LoaiNhienLieu ?? "");
-                // The amount in words comes from NumberToWords, so it depends on that method's
-                // range below 100.
+                // The amount in words comes from NumberToWords.
                 string vietbangchu = model.NhienLieuDaCap.HasValue ? NumberToWords((float)model.NhienLieuDaCap.Value) : "không";
                 ReplaceText(body, "$Vietbangchu", vietbangchu);
                 ReplaceText(body, "$currentdate", DateTime.Now.ToString("'ZenlaZo, ngày' dd 'tháng' MM 'năm' yyyy"));

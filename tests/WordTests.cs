@@ -83,6 +83,8 @@ namespace Quanlixe.Tests
             Assert.Equal("không phẩy năm lít", controller.NumberToWords(0.5f));
             Assert.Equal("mười bảy lít", controller.NumberToWords(17));
             Assert.Equal("ba mươi lít", controller.NumberToWords(30));
+            Assert.Equal("một trăm lẻ năm phẩy năm lít", controller.NumberToWords(105.5f));
+            Assert.Equal("một nghìn không trăm hai mươi lít", controller.NumberToWords(1020));
         }
     }
 }
