@@ -670,7 +670,7 @@ namespace Quanlixe.Controllers
             {
                 TenBienKiemSoat = g.Key,
                 TongKM = g.Sum(l => l.TongSoKMThucTe ?? 0),
-                TohgNhienLieu = g.Sum(l => l.NhienLieuSuDungThucTe ?? 0),
+                TongNhienLieu = g.Sum(l => l.NhienLieuSuDungThucTe ?? 0),
 
             })
             .ToList();

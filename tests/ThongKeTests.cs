@@ -33,7 +33,7 @@ namespace Quanlixe.Tests
             var dong = ((List<word>)result.Model).ToDictionary(w => w.TenBienKiemSoat);
             Assert.Equal(2, dong.Count);
             Assert.Equal(150, dong["77A-001.23"].TongKM);
-            Assert.Equal(12, dong["77A-001.23"].TohgNhienLieu);
+            Assert.Equal(12, dong["77A-001.23"].TongNhienLieu);
             Assert.Equal(200, dong["77A-045.67"].TongKM);
 
             var locLaiXe = (List<word>)((ViewResult)Controller().Thongke(3, 2024, "001", "Đức")).Model;

@@ -27,7 +27,7 @@ namespace Quanlixe.Models
         public double? TongSoKMThucTe { get; set; }
         public double? NhienLieuSuDungThucTe { get; set; }
         public double TongKM { get; set; }
-        public double TohgNhienLieu { get; set; }
+        public double TongNhienLieu { get; set; }
         public bool? Status { get; set; }
     }
 }
