@@ -423,7 +423,7 @@ namespace Quanlixe.Controllers
                 Body body = wordDoc.MainDocumentPart.Document.Body;
 
                 // Thay thế các trường trong tài liệu với giá trị từ model
-                ReplaceText(body, "$ID", model.ID.ToString() ?? "");
+                ReplaceText(body, "$ID", model.ID.ToString());
                 ReplaceText(body, "$Xe", model.Xe ?? "");
                 ReplaceText(body, "$HoTenNguoiLaiXe", model.HoTenLaiXe ?? "");
                 ReplaceText(body, "$HoTenNguoiDungXe", model.HoTenNguoiDungXe ?? "");
@@ -481,7 +481,7 @@ namespace Quanlixe.Controllers
                 Body body = wordDoc.MainDocumentPart.Document.Body;
 
                 // Thay thế các trường trong tài liệu với giá trị từ model
-                ReplaceText(body, "$ID", model.ID.ToString() ?? "");
+                ReplaceText(body, "$ID", model.ID.ToString());
                 ReplaceText(body, "$Xe", model.Xe ?? "");
                 ReplaceText(body, "$HoTenLaiXe", model.HoTenLaiXe ?? "");
                 ReplaceText(body, "$HoTenNguoiDungXe", model.HoTenNguoiDungXe ?? "");
@@ -545,7 +545,7 @@ namespace Quanlixe.Controllers
                .Include(l => l.ChucVu)
                .Include(l => l.Xe)
                .Include(l => l.LaiXe)
-               .Where(l => l.Status == true).AsQueryable(); // Lọc theo Status
+               .Where(l => l.Status == true); // Lọc theo Status
 
 
             // This export filters by departure month, while Thongke and Tkt use return month, so
@@ -639,7 +639,7 @@ namespace Quanlixe.Controllers
                 .Include(l => l.Xe)
                 .Include(l => l.NguoiDungXe)
                 .Include(l => l.LaiXe)
-                .Where(l => l.Status == true).AsQueryable(); // Lọc theo Status
+                .Where(l => l.Status == true); // Lọc theo Status
 
             // Lọc theo tháng và năm nếu có giá trị
             if (month.HasValue && year.HasValue)
@@ -1051,7 +1051,7 @@ namespace Quanlixe.Controllers
                 ReplaceText(body, "$DiaDiemCongTac", model.DiaDiemCongTac ?? "");
                 ReplaceText(body, "$Sokmdadi", model.TongSoKMDaDi.HasValue ? model.TongSoKMDaDi.Value.ToString("0.##") : "");
                 ReplaceText(body, "$NoiDungCongViec", model.NoiDungCongViec ?? "");
-                ReplaceText(body, "$DinhMuc", model.DinhMuc100km.HasValue ? model.DinhMuc100km.Value.ToString()?? "" : "");
+                ReplaceText(body, "$DinhMuc", model.DinhMuc100km.HasValue ? model.DinhMuc100km.Value.ToString() : "");
                 // Lấy thông tin trước đó từ hàm GetCapGanNhat
                 var thongTinTruocDo = GetCapGanNhat(model.BienKiemSoatID, model.NgayDi);
                 if (thongTinTruocDo != null)
@@ -1061,11 +1061,11 @@ namespace Quanlixe.Controllers
                     double? nhienLieuSuDung = thongTinTruocDo.Item3;
                     double? nhienLieuConLai = thongTinTruocDo.Item4;
 
-                    ReplaceText(body, "$NLcaplangannhat", nhienLieuDaCapTruoc.HasValue ? nhienLieuDaCapTruoc.Value.ToString() ?? "" : "");
+                    ReplaceText(body, "$NLcaplangannhat", nhienLieuDaCapTruoc.HasValue ? nhienLieuDaCapTruoc.Value.ToString() : "");
                     // "0.#" keeps one decimal here, matching the rounding done in Edit.
-                    ReplaceText(body, "$SoKmDaDiLanTruoc", soKmDaDi.HasValue ? soKmDaDi.Value.ToString("0.#") ?? "" : "");
-                    ReplaceText(body, "$SoXangDaSuDungLanTruoc", nhienLieuSuDung.HasValue ? nhienLieuSuDung.Value.ToString("0.#") ?? "" : "");
-                    ReplaceText(body, "$SoXangConLai", nhienLieuConLai.HasValue ? nhienLieuConLai.Value.ToString("0.#") ?? "" : "");
+                    ReplaceText(body, "$SoKmDaDiLanTruoc", soKmDaDi.HasValue ? soKmDaDi.Value.ToString("0.#") : "");
+                    ReplaceText(body, "$SoXangDaSuDungLanTruoc", nhienLieuSuDung.HasValue ? nhienLieuSuDung.Value.ToString("0.#") : "");
+                    ReplaceText(body, "$SoXangConLai", nhienLieuConLai.HasValue ? nhienLieuConLai.Value.ToString("0.#") : "");
                 }
                 else
                 {
@@ -1075,7 +1075,7 @@ namespace Quanlixe.Controllers
                     ReplaceText(body, "$SoXangDaSuDungLanTruoc", "");
                     ReplaceText(body, "$SoXangConLai", "");
                 }
-                ReplaceText(body, "$NhienLieuDaCap", model.NhienLieuDaCap.HasValue ? model.NhienLieuDaCap.Value.ToString() ?? "" : "");
+                ReplaceText(body, "$NhienLieuDaCap", model.NhienLieuDaCap.HasValue ? model.NhienLieuDaCap.Value.ToString() : "");
                 ReplaceText(body, "$LoaiNhienLieu", model.LoaiNhienLieu ?? "");
                 // The amount in words comes from NumberToWords.
                 string vietbangchu = model.NhienLieuDaCap.HasValue ? NumberToWords((float)model.NhienLieuDaCap.Value) : "không";
