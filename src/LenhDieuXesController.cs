@@ -1000,7 +1000,9 @@ namespace Quanlixe.Controllers
             if (wholeNumber >= 100 || (words != "" && wholeNumber > 0))
             {
                 // Hàng trăm, ví dụ 105 là "một trăm lẻ năm", 120 là "một trăm hai mươi".
-                words += (words != "" ? " " : "") + (wholeNumber >= 100 ? ones[wholeNumber / 100] : "không") + " trăm" + (wholeNumber % 100 > 0 && wholeNumber % 100 < 10 ? " lẻ" : "");
+                if (words != "") words += " ";
+                words += (wholeNumber >= 100 ? ones[wholeNumber / 100] : "không") + " trăm";
+                if (wholeNumber % 100 > 0 && wholeNumber % 100 < 10) words += " lẻ";
                 wholeNumber %= 100;
             }
             if (wholeNumber > 0)
